@@ -44,7 +44,7 @@ namespace Logging
                     eType = (EventLogEntryType)Configuration["entry_type"];
                 }
 
-                eLog = new EventLog(sLogSource, sMachineName, sEventLog);
+                eLog = new EventLog(sEventLog, sMachineName, sLogSource);
 			}
 		}
         public override void Log(string Message, LogBucket Level)
