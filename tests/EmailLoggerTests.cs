@@ -29,6 +29,7 @@ namespace Logging.Tests
                 Assert.Equal("app@example.com", Mail.FromAddress.Address);
                 Assert.Equal("ops@example.com", Assert.Single(Mail.ToAddresses).Address);
                 Assert.Equal("Disk full", Mail.Subject);
+                Assert.StartsWith("urgent", Mail.Priority);
                 Assert.Contains("[Informational] Svc first", Mail.MessageParts[0].BodyData);
                 Assert.Contains("[Critical] Svc second", Mail.MessageParts[0].BodyData);
             }
