@@ -18,12 +18,13 @@ namespace Logging.Tests
             Log.Log("second", LogBucket.LogCritical);
             Log.Log("never", LogBucket.LogInfo | LogBucket.LogWarning);
 
-            byte[] Bytes = LogFile.Read(Path.Combine(Dir, "app.log"));
+            string LogPath = Path.Combine(Dir, "app.log");
+            byte[] Bytes = LogFile.Read(LogPath);
             string Text = Encoding.Unicode.GetString(Bytes);
             Assert.False(Bytes[0] == 0xFF && Bytes[1] == 0xFE);
             Assert.StartsWith(DateTime.Now.ToLongDateString() + " ", Text);
             Assert.EndsWith("\r\n", Text);
-            LogFile.AssertLines(Path.Combine(Dir, "app.log"), " [Informational] Ident first", " [Critical] Ident second");
+            LogFile.AssertLines(LogPath, " [Informational] Ident first", " [Critical] Ident second");
         }
     }
 }
