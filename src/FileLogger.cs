@@ -42,6 +42,8 @@ namespace Logging
 
         public override void Log(string Message, LogBucket Level)
         {
+            //one cached logger can serve several composites on several threads
+            mWait.WaitOne();
             try
             {
 				// UTF-16 little-endian without a byte-order mark, one CRLF-terminated line per
@@ -54,10 +56,15 @@ namespace Logging
             {
                 //do nothing to prevent exceptions from killing the app
             }
+            finally
+            {
+                mWait.ReleaseMutex();
+            }
         }
 
         public override void Log(string Message)
         {
+            mWait.WaitOne();
             try
             {
 				byte[] Out = System.Text.Encoding.Unicode.GetBytes(FormatMessage(Message, Level) + "\r\n");
@@ -67,6 +74,10 @@ namespace Logging
             catch
             {
                 //do nothing to prevent exceptions from killing the app
+            }
+            finally
+            {
+                mWait.ReleaseMutex();
             }
         }
     }

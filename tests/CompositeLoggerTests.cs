@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Logging.Tests
@@ -67,6 +69,25 @@ namespace Logging.Tests
 
             LogFile.AssertLines(Shared, "[Informational] Shared first", "[Informational] Shared second");
             LogFile.AssertLines(Exact, "[Critical] Other exact");
+        }
+
+        [Fact]
+        public void ThreadsLoggingThroughOneCachedLoggerKeepEveryLineWhole()
+        {
+            string Shared = LogFile.NewPath();
+            CompositeLogger First = new CompositeLogger("Thread", new SortedList());
+            CompositeLogger Second = new CompositeLogger("Thread", new SortedList());
+            First.AddChild("file", Shared);
+            Second.AddChild("file", Shared);
+
+            Thread Other = new Thread(() => { for (int i = 0; i < 20000; i++) Second.Log("second"); });
+            Other.Start();
+            for (int i = 0; i < 20000; i++) First.Log("first");
+            Other.Join();
+
+            string[] Lines = Encoding.Unicode.GetString(LogFile.Read(Shared)).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(40000, Lines.Length);
+            Assert.All(Lines, Line => Assert.Matches("\\[Informational\\] Thread (first|second)$", Line));
         }
     }
 }
