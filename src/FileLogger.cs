@@ -49,6 +49,8 @@ namespace Logging
 				// UTF-16 little-endian without a byte-order mark, one CRLF-terminated line per
 				// entry. Flushing after each write puts every entry on disk immediately.
 				byte[] Out = System.Text.Encoding.Unicode.GetBytes(FormatMessage(Message, Level) + "\r\n");
+				//another logger on the same file may have written since this one last did
+				fStream.Seek(0, SeekOrigin.End);
 			    fStream.Write(Out, 0, Out.Length);
                 fStream.Flush();
             }
@@ -68,6 +70,7 @@ namespace Logging
             try
             {
 				byte[] Out = System.Text.Encoding.Unicode.GetBytes(FormatMessage(Message, Level) + "\r\n");
+				fStream.Seek(0, SeekOrigin.End);
 			    fStream.Write(Out, 0, Out.Length);
                 fStream.Flush();
             }

@@ -66,8 +66,9 @@ namespace Logging.Tests
             First.Log("first");
             Second.Log("second");
             First.Log("exact", LogBucket.LogCritical, true);
+            Other.Log("other", LogBucket.LogInfo);
 
-            LogFile.AssertLines(Shared, "[Informational] Shared first", "[Informational] Shared second");
+            LogFile.AssertLines(Shared, "[Informational] Shared first", "[Informational] Shared second", "[Informational] Other other");
             LogFile.AssertLines(Exact, "[Critical] Other exact");
         }
 
