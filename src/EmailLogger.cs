@@ -54,12 +54,29 @@ namespace Logging
         /// </summary>
         public override void Log(string sMessage, LogBucket Level)
         {
-            Message.Body += FormatMessage(sMessage, Level) + "\n";
+            //one cached logger can serve several composites on several threads
+            mWait.WaitOne();
+            try
+            {
+                Message.Body += FormatMessage(sMessage, Level) + "\n";
+            }
+            finally
+            {
+                mWait.ReleaseMutex();
+            }
         }
 
         public override void Log(string sMessage)
         {
-            Message.Body += FormatMessage(sMessage, iLevel) + "\n";
+            mWait.WaitOne();
+            try
+            {
+                Message.Body += FormatMessage(sMessage, iLevel) + "\n";
+            }
+            finally
+            {
+                mWait.ReleaseMutex();
+            }
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Net.Mail;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading;
 using netDumbster.smtp;
 using Xunit;
@@ -30,7 +31,7 @@ namespace Logging.Tests
                 Assert.Equal("ops@example.com", Assert.Single(Mail.ToAddresses).Address);
                 Assert.Equal("Disk full", Mail.Subject);
                 Assert.StartsWith("urgent", Mail.Priority);
-                Assert.Contains("[Informational] Svc first", Mail.MessageParts[0].BodyData);
+                Assert.Equal(2000, Regex.Matches(Mail.MessageParts[0].BodyData, @"\[Informational\] Svc (first|other)").Count);
                 Assert.Contains("[Critical] Svc second", Mail.MessageParts[0].BodyData);
             }
         }
@@ -46,7 +47,11 @@ namespace Logging.Tests
             Configuration["smtp"] = "localhost";
 
             EmailLogger Sent = new EmailLogger("ops@example.com", "Svc", Configuration, LogBucket.LogInfo);
-            Sent.Log("first");
+            //two threads share one logger, as composites on several threads do
+            Thread Other = new Thread(() => { for (int i = 0; i < 1000; i++) Sent.Log("other"); });
+            Other.Start();
+            for (int i = 0; i < 1000; i++) Sent.Log("first");
+            Other.Join();
             Sent.Log("second", LogBucket.LogCritical);
             new EmailLogger("dev@example.com", "Svc", NoSmtp, LogBucket.LogInfo).Log("kept");
         }
