@@ -92,8 +92,10 @@ namespace Logging
                 {
                     if (sSmtpServer != "")
                     {
-                        SmtpClient SmtpServer = new SmtpClient(sSmtpServer);
-                        SmtpServer.Send(Message);
+                        using (SmtpClient SmtpServer = new SmtpClient(sSmtpServer))
+                        {
+                            SmtpServer.Send(Message);
+                        }
                     }
                 }
                 catch
