@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -81,14 +80,23 @@ namespace Logging.Tests
             First.AddChild("file", Shared);
             Second.AddChild("file", Shared);
 
-            Thread Other = new Thread(() => { for (int i = 0; i < 20000; i++) Second.Log("second"); });
+            Thread Other = new Thread(() =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    Second.Log("second");
+                }
+            });
             Other.Start();
-            for (int i = 0; i < 20000; i++) First.Log("first");
+            for (int i = 0; i < 20000; i++)
+            {
+                First.Log("first");
+            }
             Other.Join();
 
-            string[] Lines = Encoding.Unicode.GetString(LogFile.Read(Shared)).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] Lines = LogFile.Lines(Shared);
             Assert.Equal(40000, Lines.Length);
-            Assert.All(Lines, Line => Assert.Matches("\\[Informational\\] Thread (first|second)$", Line));
+            Assert.All(Lines, Line => Assert.Matches(@"\[Informational\] Thread (first|second)$", Line));
         }
     }
 }

@@ -48,9 +48,18 @@ namespace Logging.Tests
 
             EmailLogger Sent = new EmailLogger("ops@example.com", "Svc", Configuration, LogBucket.LogInfo);
             //two threads share one logger, as composites on several threads do
-            Thread Other = new Thread(() => { for (int i = 0; i < 1000; i++) Sent.Log("other"); });
+            Thread Other = new Thread(() =>
+            {
+                for (int i = 0; i < 1000; i++)
+                {
+                    Sent.Log("other");
+                }
+            });
             Other.Start();
-            for (int i = 0; i < 1000; i++) Sent.Log("first");
+            for (int i = 0; i < 1000; i++)
+            {
+                Sent.Log("first");
+            }
             Other.Join();
             Sent.Log("second", LogBucket.LogCritical);
             new EmailLogger("dev@example.com", "Svc", NoSmtp, LogBucket.LogInfo).Log("kept");

@@ -23,12 +23,17 @@ namespace Logging.Tests
             }
         }
 
+        public static string[] Lines(string LogPath)
+        {
+            return Encoding.Unicode.GetString(Read(LogPath)).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
         /// <summary>
         /// Each CRLF-terminated line must end with the matching text; the date and time before it vary.
         /// </summary>
         public static void AssertLines(string LogPath, params string[] Endings)
         {
-            string[] Lines = Encoding.Unicode.GetString(Read(LogPath)).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] Lines = LogFile.Lines(LogPath);
             Assert.Equal(Endings.Length, Lines.Length);
             for (int i = 0; i < Lines.Length; i++)
             {
